@@ -110,21 +110,20 @@ public class GameController : MonoBehaviour {
         
     }
     /// <summary>
-    /// Every 30 s a 10 s window opens. "block" must be used inside each window, since
-    /// BlockedTracing is cleared after every successful block.
+    /// Every 30 s a 10 s window opens. "block" must be used inside each window: each loop
+    /// counts the blocks made since its own warning.
     /// </summary>
     IEnumerator Tracing(TVController tv){
 		while(true){
             yield return new WaitForSeconds(30);  
             LogStringWithReturn("<color=red>BEING TRACKED IN CHANNEL " + tv.TvId + "! 10 SECONDS REMAINING</color>"); 
             tv.BeingTraced = true;
+            int blocksBefore = tv.BlockedTracing;
             yield return new WaitForSeconds(10);
             //should fail there
-            if(!tv.BlockedTracing){
+            if(tv.BlockedTracing == blocksBefore){
                 this.LoseGame("<color=red>WE FOUND YOU; GOODBYE :D</color>");
                 break;
-            }else{
-                tv.BlockedTracing = false;
             }
         }
     }

@@ -14,7 +14,7 @@ public class TVController : MonoBehaviour {
     private float countdown;
     private bool messageShown = false;
     private bool stabilized = false;
-    private bool blockedTracing = false;
+    private int blockedTracing = 0;
     private bool beingTraced = false;
     private bool shownLosingConnection = false;
 
@@ -34,7 +34,7 @@ public class TVController : MonoBehaviour {
         get {return stabilized;}
         set {stabilized = value;}
     }
-    public bool BlockedTracing {
+    public int BlockedTracing {
         get {return blockedTracing;}
         set {blockedTracing = value;}
     }
@@ -119,7 +119,7 @@ public class TVController : MonoBehaviour {
         // second block in the same window errors.
         if(BeingTraced){
             BeingTraced = false;
-            this.BlockedTracing = true;
+            this.BlockedTracing++;
             returnText = "executed tracking blocking in " + TvId;
         }else{
             returnText = "error: channel " + tvId + " is not being tracked";

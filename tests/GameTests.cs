@@ -66,12 +66,18 @@ public class GameTests {
     }
 
     [Fact]
-    public void BlockInTrackingWindowKeepsGameGoing() {
+    public void BlockInEachTrackingWindowKeepsGameGoing() {
+        // Intercepting twice gives two tracing loops whose windows overlap; each needs its block.
         Player.Type("intercept " + id);
-        Run(30);
+        Run(1);
+        Player.Type("intercept " + id);
+        Run(29);
         Assert.EndsWith("<color=red>BEING TRACKED IN CHANNEL " + id + "! 10 SECONDS REMAINING</color>\n", Log);
         Player.Type("block " + id);
         Assert.EndsWith("executed tracking blocking in " + id + "\n", Log);
+        Run(1);
+        Assert.EndsWith("<color=red>BEING TRACKED IN CHANNEL " + id + "! 10 SECONDS REMAINING</color>\n", Log);
+        Player.Type("block " + id);
         Run(14);
         Assert.DoesNotContain("WE FOUND YOU", Log);
         Assert.Same(tv, Tvs[0]);
