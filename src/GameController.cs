@@ -40,7 +40,7 @@ public class GameController : MonoBehaviour {
         TVController tv = null;
         if(separatedInputWords.Length > 1){
             // Help ignores any extra words instead of treating them as a channel id.
-            if(action.Equals(Constants.CMD_HELP) || action.Equals(Constants.CMD_HELP)){}else{
+            if(!action.Equals(Constants.CMD_HELP)){
                 string tvId = separatedInputWords[1];
                 // Ids are random and can repeat; the last matching controller wins.
                 foreach(TVController controller in this.tvs){
