@@ -48,8 +48,8 @@ public class TVController : MonoBehaviour {
         // Needs a scene object named exactly "GameController".
         controller = GameObject.Find("GameController").GetComponent<GameController>();
         // Random ids fall between 100 and 500, with no check against other TVs.
-        int rndSeed = (int)Random.Range(100f, 500f);
-        TvId = rndSeed.ToString();
+        int randomId = (int)Random.Range(100f, 500f);
+        TvId = randomId.ToString();
         tvScreen.texture = normalTransmission;
         tvNumber.text = TvId;
     }
